@@ -1,0 +1,67 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Net;
+   
+namespace Automator.Runtime.Wizards
+{
+    public partial class ProxyWizard : Window
+    {
+        private WebProxy proxy = new WebProxy();
+        public ProxyWizard()
+        {
+            InitializeComponent();
+            wizard.Cancelled += new RoutedEventHandler((a, e) => { this.DialogResult = false; this.Close(); });
+            wizard.Finished += new RoutedEventHandler(wizard_Finished);
+            wizard.Finished += new RoutedEventHandler((a, e) => { this.DialogResult = true; this.Close(); });
+
+            this.ChkAuth_Click(null, new RoutedEventArgs());
+        }
+
+        void wizard_Finished(object sender, RoutedEventArgs e)
+        {
+            proxy = new WebProxy(this.edtHost.Text, Convert.ToInt32(this.edtPort.Text));
+            proxy.BypassProxyOnLocal = this.chkBypass.IsChecked.Value;
+            if (this.chkAuth.IsChecked.Value) proxy.Credentials = new NetworkCredential(this.edtUsername.Text, this.edtPassword.Password);
+        }
+        public WebProxy Result
+        {
+            get
+            {
+                if (proxy.Address != null && !String.IsNullOrEmpty(proxy.Address.Host)) return proxy;
+                return null;
+            }
+        }
+        public ProxyWizard(WebProxy value) : this()
+        {
+            if (value != null)
+            {
+                this.edtHost.Text = value.Address.Host;
+                this.edtPort.Text = value.Address.Port.ToString();
+                this.chkBypass.IsChecked = value.BypassProxyOnLocal;
+                if (value.Credentials != null)
+                {
+                    NetworkCredential cr = value.Credentials.GetCredential(new Uri("http://www.ru"), "Basic");
+                    if (cr != null)
+                    {
+                        this.chkAuth.IsChecked = true;
+                        this.ChkAuth_Click(null, new RoutedEventArgs());
+                        this.edtUsername.Text = cr.UserName;
+                        this.edtPassword.Password = cr.Password;
+                    }
+                }
+            }
+        }
+        private void ChkAuth_Click(object sender, RoutedEventArgs e)
+        {
+            this.edtUsername.IsEnabled = this.chkAuth.IsChecked.Value;
+            this.edtPassword.IsEnabled = this.chkAuth.IsChecked.Value;
+        }
+        private void BtnDefaultProxy_Click(object sender, RoutedEventArgs e)
+        {
+            Uri u = WebRequest.GetSystemWebProxy().GetProxy(new Uri("http://www.ru"));
+            this.edtHost.Text = u.Host;
+            this.edtPort.Text = u.Port.ToString();
+        }
+    }
+}
