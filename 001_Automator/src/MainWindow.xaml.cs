@@ -516,7 +516,7 @@ namespace Automator
             e.Handled = true;
 
             // saves solution
-            if (dockingManager.ActiveDocument is SolutionDocument)
+            if (dockingManager.ActiveContent is SolutionDocument)
             {
                 SaveEntity(solution);
             }
@@ -530,7 +530,7 @@ namespace Automator
         {
             e.Handled = true;
 
-            if (dockingManager.ActiveDocument is SolutionDocument)
+            if (dockingManager.ActiveContent is SolutionDocument)
             {
                 SaveEntity(solution, IsSaveAs: true);
             }
@@ -557,9 +557,9 @@ namespace Automator
         public void SaveCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.Handled = true;
-            e.CanExecute = (dockingManager.ActiveDocument is WorkflowDocument && (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Running)
+            e.CanExecute = (dockingManager.ActiveDocument is WorkflowDocument && (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Executing)
                            ||
-                           (dockingManager.ActiveDocument is SolutionDocument && solution.State != EntityExecutingState.Running);
+                           (dockingManager.ActiveContent is SolutionDocument && solution.State != EntityExecutingState.Executing);
         }
 
         public void NewSolutionCommandExecuted(object sender, RoutedEventArgs e)
@@ -786,7 +786,7 @@ namespace Automator
             e.Handled = true;
             e.CanExecute = dockingManager.ActiveDocument is WorkflowDocument &&
                            (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.Tasks.Count > 0 &&
-                           (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Running;
+                           (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Executing;
         }
 
         public void SolutionWorkflowCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -807,7 +807,7 @@ namespace Automator
 
                 WaitForm.IsBusy = true;
                 (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.RunTask(task, context);
-                (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State = EntityExecutingState.Stopped;
+                (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State = EntityExecutingState.Completed;
                 WaitForm.IsBusy = false;
             }
         }
@@ -822,7 +822,7 @@ namespace Automator
 
                 WaitForm.IsBusy = true;
                 (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.RunTask(task, context);
-                (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State = EntityExecutingState.Stopped;
+                (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State = EntityExecutingState.Completed;
                 WaitForm.IsBusy = false;
             }
         }
@@ -1016,7 +1016,7 @@ namespace Automator
         public void TaskCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.Handled = true;
-            e.CanExecute = dockingManager.ActiveDocument is WorkflowDocument && (dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem != null && (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Running;
+            e.CanExecute = dockingManager.ActiveDocument is WorkflowDocument && (dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem != null && (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.State != EntityExecutingState.Executing;
         }
 
         /// <summary>

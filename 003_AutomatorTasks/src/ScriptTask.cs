@@ -52,7 +52,7 @@ namespace Automator.Tasks
         {
             try
             {
-                DynamicCompiler compiler = new DynamicCompiler(this.Attributes["Language"].Value.ToString(), this.Attributes["Text"].Value.ToString(), SourceType.Code);
+                DynamicCompiler compiler = new DynamicCompiler(this.Attributes["Language"].Value.ToString(), this.Attributes["Text"].Value.ToString(), SourceType.Script);
                 if (compiler.Errors.Count > 0)
                 {
                     throw new Exception(compiler.Errors[0].ToString());

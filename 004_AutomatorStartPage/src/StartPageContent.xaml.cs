@@ -9,6 +9,7 @@ namespace Automator.StartPage
     using System.Windows.Controls;
     using System.Windows.Documents;
     using Automator.Globals;
+    using Automator.Runtime;
 
     public partial class StartPageContent : UserControl
     {
@@ -47,7 +48,7 @@ namespace Automator.StartPage
         public StartPageContent()
         {
             InitializeComponent();
-            xmlPath = Path.Combine(Automator.Globals.Environment.xmlDir, "feed.xml");
+            xmlPath = Path.Combine(Automator.Runtime.Environment.xmlDir, "feed.xml");
             LoadRSS();
         }
 

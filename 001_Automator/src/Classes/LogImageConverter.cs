@@ -29,13 +29,13 @@ public class LogImageConverter : IValueConverter
  case LogMessageType.Warning:
   src = "Resources/warning.png";
   break;
- case LogMessageType.Hint:
+ case LogMessageType.Application:
   src = "Resources/application.png";
   break;
- case LogMessageType.Success:
+ case LogMessageType.Ok:
   src = "Resources/ok.png";
   break;
- case LogMessageType.Debug:
+ case LogMessageType.Run:
   src = "Resources/run.png";
   break;
  default:

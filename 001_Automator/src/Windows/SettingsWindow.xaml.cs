@@ -8,6 +8,7 @@ namespace Automator.Windows
     using System.Windows.Resources;
     using System.Xml.Linq;
     using Automator.Globals;
+    using Automator.Runtime;
 using Microsoft.Windows.Controls;
     using MessageBox = Microsoft.Windows.Controls.MessageBox;
 

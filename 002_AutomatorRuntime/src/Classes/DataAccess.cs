@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using Automator.Runtime.Settings;
+using static Automator.Runtime.Settings;
 
 namespace Automator.Runtime.Classes
 {

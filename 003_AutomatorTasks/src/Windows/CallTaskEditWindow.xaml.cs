@@ -2,6 +2,8 @@ using Automator.Tasks;
 using Microsoft.Win32;
 using System.Windows;
 using Automator.Tasks.Core;
+using Automator.Tasks.Core.UI;
+using System.Windows.Controls;
 
 namespace Automator.Tasks.Windows
 {

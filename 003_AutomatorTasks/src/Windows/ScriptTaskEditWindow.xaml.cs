@@ -39,7 +39,7 @@ namespace Automator.Tasks.Windows
 
         private void BtnCompile_Click(object sender, RoutedEventArgs e)
         {
-            DynamicCompiler compiler = new DynamicCompiler(this.cmbLanguage.SelectedValue.ToString(), this.edtText.Text, SourceType.Code);
+            DynamicCompiler compiler = new DynamicCompiler(this.cmbLanguage.SelectedValue.ToString(), this.edtText.Text, SourceType.Script);
             if (compiler.Errors.Count > 0)
             {
                 this.lstErrors.ItemsSource = compiler.Errors;

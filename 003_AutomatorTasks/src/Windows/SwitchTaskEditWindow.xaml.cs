@@ -1,6 +1,8 @@
 using Automator.Tasks;
 using Automator.Tasks.Core;
 using System.Windows;
+using System.Windows.Controls;
+using Automator.Tasks.Core.UI;
 
 namespace Automator.Tasks.Windows
 {
