@@ -171,7 +171,7 @@ namespace Automator
                     {
                         case WindowShowResult.Yes:
                             AutomatorCommands.SaveAll.Execute(null, null);
-                            return true;
+                            return SaveChanges(); // asks again for what could not be saved
                         case WindowShowResult.No:
                             return true;
                         case WindowShowResult.Cancel:
@@ -257,7 +257,12 @@ namespace Automator
                 e.Handled = true;
                 Automator.Tasks.Core.Task droppedTask = (Automator.Tasks.Core.Task)e.Data.GetData(DataFormats.Serializable.ToString());
                 Automator.Tasks.Core.Task dropLocationTask = (e.OriginalSource as FrameworkElement).DataContext as Automator.Tasks.Core.Task;
-                if (!droppedTask.Equals(dropLocationTask)) //if not dropping in itself
+                Automator.Tasks.Core.Task ancestor = dropLocationTask;
+                while (ancestor != null && !droppedTask.Equals(ancestor))
+                {
+                    ancestor = ancestor.ParentTask;
+                }
+                if (ancestor == null) //if not dropping in itself or in one of its dependents
                 {
                     if (droppedTask.ParentTask != null) //if has a parent
                     {
@@ -1192,12 +1197,12 @@ namespace Automator
                         if (DataAccess.CheckExists(entity.Id))
                         {
                             DataAccess.Update(entity.Id, entity.Serialize().ToString());
+                            entity.Modified = false;
                         }
                         else
                         {
                             SaveEntity(entity, true);
                         }
-                        entity.Modified = false;
                     }
                     else if (!string.IsNullOrEmpty(entity.FileName))
                     {
