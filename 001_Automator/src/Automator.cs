@@ -387,7 +387,13 @@ namespace Automator.StartPage {
             xmlDoc.XmlResolver = null;
             if (File.Exists(xmlPath)) {
                 //Load internal document
-                xmlDoc.Load(xmlPath);
+                try {
+                    xmlDoc.Load(xmlPath);
+                } catch (XmlException ex) {
+                    // A download that is no XML, such as an error page, shows as one item with the error.
+                    xmlDoc.Load(new XElement("rss", new XElement("channel", new XElement("item",
+                        new XElement("title", "Could not read news"), new XElement("description", ex.Message)))).CreateReader());
+                }
             } else {
                 //Create an empty document with welcome message
                 XDocument xdoc = new XDocument(

@@ -53,8 +53,12 @@ public partial class AboutWindow : Window
 
    StringBuilder bos = new StringBuilder();
    // show os name using wmi
-   var coll = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get();
-   var product = coll.OfType<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).First();
+   object product;
+   using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
+   using (var coll = searcher.Get())
+    {
+    product = coll.OfType<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).First();
+    }
    // Falls back to the platform enum name when the WMI Caption is null.
    bos.Append(product != null ? product.ToString() : Environment.OSVersion.Platform.ToString());
    if (!string.IsNullOrEmpty(Environment.OSVersion.ServicePack))

@@ -66,13 +66,21 @@ using Microsoft.Windows.Controls;
 
         private void BtnDefaultProxy_Click(object sender, RoutedEventArgs e)
         {
-            Uri proxy = WebRequest.GetSystemWebProxy().GetProxy(new Uri("http://yandex.ru"));
-            edtHost.Text = proxy.Host;
-            edtPort.Text = proxy.Port.ToString();
+            Uri destination = new Uri("http://yandex.ru");
+            Uri proxy = WebRequest.GetSystemWebProxy().GetProxy(destination);
+            // with no system proxy the destination itself comes back
+            edtHost.Text = proxy.Equals(destination) ? string.Empty : proxy.Host;
+            edtPort.Text = proxy.Equals(destination) ? string.Empty : proxy.Port.ToString();
         }
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
+            ushort port;
+            if (!string.IsNullOrEmpty(edtHost.Text) && !ushort.TryParse(edtPort.Text, out port))
+            {
+                MessageBox.Show(this, "The proxy port must be a number from 0 to 65535", "Proxy", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             ApplySettings();
             DialogResult = true;
             Close();
