@@ -86,11 +86,19 @@ namespace AvalonWizard
             finish.IsEnabled = index == last;
         }
 
+        /// <summary>Calls the handlers in turn, as a routed event does, until one marks it handled.</summary>
         private void Raise(RoutedEventHandler handler)
         {
             if (handler != null)
             {
-                handler(this, new RoutedEventArgs());
+                RoutedEventArgs args = new RoutedEventArgs();
+                foreach (RoutedEventHandler each in handler.GetInvocationList())
+                {
+                    if (!args.Handled)
+                    {
+                        each(this, args);
+                    }
+                }
             }
         }
 

@@ -20,7 +20,15 @@ namespace Automator.Runtime.Wizards
 
         void wizard_Finished(object sender, RoutedEventArgs e)
         {
-            proxy = new WebProxy(this.edtHost.Text, Convert.ToInt32(this.edtPort.Text));
+            ushort port;
+            if (String.IsNullOrEmpty(this.edtHost.Text)) return; // no host: no proxy
+            if (!UInt16.TryParse(this.edtPort.Text, out port))
+            {
+                MessageBox.Show(this, "The proxy port must be a number from 0 to 65535", "Proxy", MessageBoxButton.OK, MessageBoxImage.Error);
+                e.Handled = true; // keeps the wizard open
+                return;
+            }
+            proxy = new WebProxy(this.edtHost.Text, port);
             proxy.BypassProxyOnLocal = this.chkBypass.IsChecked.Value;
             if (this.chkAuth.IsChecked.Value) proxy.Credentials = new NetworkCredential(this.edtUsername.Text, this.edtPassword.Password);
         }
@@ -59,9 +67,11 @@ namespace Automator.Runtime.Wizards
         }
         private void BtnDefaultProxy_Click(object sender, RoutedEventArgs e)
         {
-            Uri u = WebRequest.GetSystemWebProxy().GetProxy(new Uri("http://www.ru"));
-            this.edtHost.Text = u.Host;
-            this.edtPort.Text = u.Port.ToString();
+            Uri destination = new Uri("http://www.ru");
+            Uri u = WebRequest.GetSystemWebProxy().GetProxy(destination);
+            // with no system proxy the destination itself comes back
+            this.edtHost.Text = u.Equals(destination) ? String.Empty : u.Host;
+            this.edtPort.Text = u.Equals(destination) ? String.Empty : u.Port.ToString();
         }
     }
 }
