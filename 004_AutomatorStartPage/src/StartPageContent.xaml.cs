@@ -86,7 +86,16 @@ namespace Automator.StartPage
 
             if (File.Exists(xmlPath))
             {
-                doc.Load(xmlPath);
+                try
+                {
+                    doc.Load(xmlPath);
+                }
+                catch (XmlException ex)
+                {
+                    // a download that is no XML, such as an error page, shows as one item with the error
+                    doc.Load(new XElement("rss", new XElement("channel", new XElement("item",
+                        new XElement("title", "Could not read news"), new XElement("description", ex.Message)))).CreateReader());
+                }
             }
             else
             {
