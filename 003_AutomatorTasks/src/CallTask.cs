@@ -13,7 +13,7 @@ namespace Automator.Tasks
     public class CallTask : Task, ITaskExecutable
     {
         private static object locker = new object();
-        private static Exception ThreadException;
+        private Exception ThreadException;
 
         public void Execute(WorkflowExecutionContext context)
         {
@@ -61,20 +61,22 @@ namespace Automator.Tasks
                     CallTask task = (arg as TaskThreadingContext).Task as CallTask;
                     WorkflowExecutionContext context = (arg as TaskThreadingContext).ExecutionContext as WorkflowExecutionContext;
                     // Configuring proces and necesarry parameters
-                    Process callProcess = new Process();
-                    callProcess.EnableRaisingEvents = true;
-                    callProcess.StartInfo.Arguments = context.DereferenceVariables(task.Attributes["Arguments"].Value);
-                    callProcess.StartInfo.CreateNoWindow = false;
-                    callProcess.StartInfo.FileName = context.DereferenceVariables(task.Attributes["ExeName"].Value);
-                    callProcess.StartInfo.UseShellExecute = true;
-                    callProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                    callProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(callProcess.StartInfo.FileName);
-                    // Start process
-                    callProcess.Start();
-                    // waiting for process if it must be waited for 
-                    if (Convert.ToBoolean(task.Attributes["Wait"].Value))
+                    using (Process callProcess = new Process())
                     {
-                        callProcess.WaitForExit();
+                        callProcess.EnableRaisingEvents = true;
+                        callProcess.StartInfo.Arguments = context.DereferenceVariables(task.Attributes["Arguments"].Value);
+                        callProcess.StartInfo.CreateNoWindow = false;
+                        callProcess.StartInfo.FileName = context.DereferenceVariables(task.Attributes["ExeName"].Value);
+                        callProcess.StartInfo.UseShellExecute = true;
+                        callProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                        callProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(callProcess.StartInfo.FileName);
+                        // Start process
+                        callProcess.Start();
+                        // waiting for process if it must be waited for 
+                        if (Convert.ToBoolean(task.Attributes["Wait"].Value))
+                        {
+                            callProcess.WaitForExit();
+                        }
                     }
 
                     ThreadException = null;
