@@ -63,7 +63,7 @@ namespace Automator.Tasks
       return false;
     }
 
-    private static Exception ThreadException = null;
+    private Exception ThreadException = null;
     public void Execute(WorkflowExecutionContext context)
     {
       System.Threading.Thread thread = new System.Threading.Thread(DownloadFile);
@@ -97,9 +97,15 @@ namespace Automator.Tasks
             win.lblFileName.Text = string.Format("Downloading {0} ...", Path.GetFileName(urlFile));
             win.Show();
 
-            client.DownloadFile(new System.Uri(urlFile), localFile);
-            win.allowClosing = true;
-            win.Close();
+            try
+            {
+              client.DownloadFile(new System.Uri(urlFile), localFile);
+            }
+            finally
+            {
+              win.allowClosing = true;
+              win.Close();
+            }
 
             ThreadException = null;
           }

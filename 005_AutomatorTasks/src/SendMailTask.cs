@@ -76,7 +76,7 @@ namespace Automator.Tasks
       return false;
     }
 
-    private static Exception ThreadException = null;
+    private Exception ThreadException = null;
     public void Execute(WorkflowExecutionContext context)
     {
       System.Threading.Thread thread = new System.Threading.Thread(SendAMail);
@@ -101,13 +101,11 @@ namespace Automator.Tasks
 
           using (SmtpClient client = new SmtpClient(context.DereferenceVariables(sendTask.Attributes["Host"].Value),
                                                     Convert.ToInt32(context.DereferenceVariables(sendTask.Attributes["Port"].Value))))
+          using (MailMessage message = new MailMessage(context.DereferenceVariables(sendTask.Attributes["AddressFrom"].Value),
+                                                       context.DereferenceVariables(sendTask.Attributes["AddressTo"].Value),
+                                                       context.DereferenceVariables(sendTask.Attributes["Subject"].Value),
+                                                       context.DereferenceVariables(sendTask.Attributes["Body"].Value)))
           {
-            MailMessage message = new MailMessage(context.DereferenceVariables(sendTask.Attributes["AddressFrom"].Value),
-                                                  context.DereferenceVariables(sendTask.Attributes["AddressTo"].Value),
-                                                  context.DereferenceVariables(sendTask.Attributes["Subject"].Value),
-                                                  context.DereferenceVariables(sendTask.Attributes["Body"].Value));
-
-
             Encoding encoding = Encoding.UTF8;
 
             message.BodyEncoding = encoding;
