@@ -158,18 +158,18 @@ namespace Automator.Windows {
             // Every button sets DialogResult to true, so the caller has to read Result to tell
             // Yes, No and Cancel apart. The handlers are attached on Loaded, before any click can
             // reach them.
-            btnYes.Click += (a, w) => {
-                result = Automator.Classes.WindowShowResult.Yes;
+            btnYes.Click += (s, args) => {
+                result = WindowShowResult.Yes;
                 DialogResult = true;
                 Close();
             };
-            btnNo.Click += (a, x) => {
-                result = Automator.Classes.WindowShowResult.No;
+            btnNo.Click += (s, args) => {
+                result = WindowShowResult.No;
                 DialogResult = true;
                 Close();
             };
-            btnCancel.Click += (a, y) => {
-                result = Automator.Classes.WindowShowResult.Cancel;
+            btnCancel.Click += (s, args) => {
+                result = WindowShowResult.Cancel;
                 DialogResult = true;
                 Close();
             };

@@ -239,7 +239,7 @@ namespace Automator
 
         private void treeWorkflow_DragOver(object sender, DragEventArgs e)
         {
-            if (e.Data.GetDataPresent(DataFormats.Serializable.ToString()))
+            if (e.Data.GetDataPresent(DataFormats.Serializable))
             {
                 e.Effects = DragDropEffects.Move;
             }
@@ -252,10 +252,10 @@ namespace Automator
 
         private void treeWorkflow_Drop(object sender, DragEventArgs e)
         {
-            if (e.Data.GetDataPresent(DataFormats.Serializable.ToString()))
+            if (e.Data.GetDataPresent(DataFormats.Serializable))
             {
                 e.Handled = true;
-                Automator.Tasks.Core.Task droppedTask = (Automator.Tasks.Core.Task)e.Data.GetData(DataFormats.Serializable.ToString());
+                Automator.Tasks.Core.Task droppedTask = (Automator.Tasks.Core.Task)e.Data.GetData(DataFormats.Serializable);
                 Automator.Tasks.Core.Task dropLocationTask = (e.OriginalSource as FrameworkElement).DataContext as Automator.Tasks.Core.Task;
                 Automator.Tasks.Core.Task ancestor = dropLocationTask;
                 while (ancestor != null && !droppedTask.Equals(ancestor))
@@ -299,7 +299,7 @@ namespace Automator
         {
             _isDragging = true;
             Automator.Tasks.Core.Task dragTask = (e.OriginalSource as FrameworkElement).DataContext as Automator.Tasks.Core.Task;
-            DataObject dataObject = new DataObject(DataFormats.Serializable.ToString(), dragTask);
+            DataObject dataObject = new DataObject(DataFormats.Serializable, dragTask);
             DragDrop.DoDragDrop(e.Source as FrameworkElement, dataObject, DragDropEffects.Move);
 
             _isDragging = false;
@@ -887,7 +887,7 @@ namespace Automator
             {
                 if ((dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem != null)
                 {
-                    if ((((dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem as Automator.Tasks.Core.Task)).EditTask())
+                    if (((dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem as Automator.Tasks.Core.Task).EditTask())
                     {
                         (dockingManager.ActiveDocument as WorkflowDocument).WorkflowInstance.Modified = true;
                     }
@@ -905,8 +905,7 @@ namespace Automator
                 {
                     if (task.ParentTask != null)
                     {
-                        Automator.Tasks.Core.Task parent = task.ParentTask;
-                        parent.RemoveDependency(task);
+                        task.ParentTask.RemoveDependency(task);
                     }
                     else
                     {
@@ -939,8 +938,7 @@ namespace Automator
             Automator.Tasks.Core.Task task = (dockingManager.ActiveDocument as WorkflowDocument).TasksTree.SelectedItem as Automator.Tasks.Core.Task;
             if (task.ParentTask != null)
             {
-                Automator.Tasks.Core.Task parent = task.ParentTask;
-                parent.RemoveDependency(task);
+                task.ParentTask.RemoveDependency(task);
             }
             else
             {
@@ -978,41 +976,41 @@ namespace Automator
         {
             Automator.Tasks.Core.Task parent = task.ParentTask;
 
-            int indexOfWorkflow = parent == null ? workflow.Tasks.IndexOf(task) : parent.DependentTasks.IndexOf(task);
-            int oldIndex = indexOfWorkflow;
+            int newIndex = parent == null ? workflow.Tasks.IndexOf(task) : parent.DependentTasks.IndexOf(task);
+            int oldIndex = newIndex;
             switch (direction)
             {
                 case MoveTaskDirection.Up:
-                    indexOfWorkflow--;
-                    if (indexOfWorkflow < 0)
+                    newIndex--;
+                    if (newIndex < 0)
                     {
-                        indexOfWorkflow = 0;
+                        newIndex = 0;
                     }
                     break;
                 case MoveTaskDirection.Down:
-                    indexOfWorkflow++;
-                    if (parent == null && indexOfWorkflow > workflow.Tasks.Count - 1)
+                    newIndex++;
+                    if (parent == null && newIndex > workflow.Tasks.Count - 1)
                     {
-                        indexOfWorkflow = workflow.Tasks.Count - 1;
+                        newIndex = workflow.Tasks.Count - 1;
                     }
-                    if (parent != null && indexOfWorkflow > parent.DependentTasks.Count - 1)
+                    if (parent != null && newIndex > parent.DependentTasks.Count - 1)
                     {
-                        indexOfWorkflow = parent.DependentTasks.Count - 1;
+                        newIndex = parent.DependentTasks.Count - 1;
                     }
                     break;
                 default:
                     break;
             }
 
-            if (indexOfWorkflow != oldIndex)
+            if (newIndex != oldIndex)
             {
                 if (parent != null)
                 {
-                    parent.MoveDependency(oldIndex, indexOfWorkflow);
+                    parent.MoveDependency(oldIndex, newIndex);
                 }
                 else
                 {
-                    workflow.Tasks.Move(oldIndex, indexOfWorkflow);
+                    workflow.Tasks.Move(oldIndex, newIndex);
                 }
                 workflow.Modified = true;
             }

@@ -43,8 +43,7 @@ public class LogImageConverter : IValueConverter
   break;
 }
 
- var src2 = "/Automator;component/";
- return new BitmapImage(new Uri(src2 + src, UriKind.RelativeOrAbsolute));
+ return new BitmapImage(new Uri("/Automator;component/" + src, UriKind.RelativeOrAbsolute));
 }
  return null;
 }

@@ -48,10 +48,10 @@ public partial class AboutWindow : Window
   // checks stop each tab from being rebuilt on every row selection.
   if (tabControl.SelectedIndex == 0 && string.IsNullOrEmpty(edtMisc.Text))
    {
-   var v = Assembly.GetExecutingAssembly();
-   edtVersion.Text = v.GetName().Version.ToString();
+   var assembly = Assembly.GetExecutingAssembly();
+   edtVersion.Text = assembly.GetName().Version.ToString();
 
-   StringBuilder bos = new StringBuilder();
+   StringBuilder osName = new StringBuilder();
    // show os name using wmi
    object product;
    using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
@@ -60,18 +60,18 @@ public partial class AboutWindow : Window
     product = coll.OfType<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).First();
     }
    // Falls back to the platform enum name when the WMI Caption is null.
-   bos.Append(product != null ? product.ToString() : Environment.OSVersion.Platform.ToString());
+   osName.Append(product != null ? product.ToString() : Environment.OSVersion.Platform.ToString());
    if (!string.IsNullOrEmpty(Environment.OSVersion.ServicePack))
     {
-    bos.Append(" ");
-    bos.Append(Environment.OSVersion.ServicePack);
+    osName.Append(" ");
+    osName.Append(Environment.OSVersion.ServicePack);
     }
 
    // misc
    StringBuilder sb = new StringBuilder();
-   sb.AppendLine(string.Format("Automator Version   : {0}", v.GetName().Version));
+   sb.AppendLine(string.Format("Automator Version   : {0}", assembly.GetName().Version));
    sb.AppendLine(string.Format(".NET Version        : {0}", Environment.Version));
-   sb.AppendLine(string.Format("Operating System    : {0}", bos.ToString()));
+   sb.AppendLine(string.Format("Operating System    : {0}", osName.ToString()));
    sb.AppendLine(string.Format("OS Version          : {0}.{1}.{2}", Environment.OSVersion.Version.Major, Environment.OSVersion.Version.Minor, Environment.OSVersion.Version.Build));
    sb.AppendLine(string.Format("OS Architecture     : {0}", Environment.Is64BitOperatingSystem ? "x64" : "x86"));
    sb.AppendLine(string.Format("Current Culture     : {0} ({1})", CultureInfo.CurrentCulture.EnglishName, CultureInfo.CurrentCulture.ToString()));

@@ -3,7 +3,6 @@
  * box that can be copied to the clipboard. Continue only closes the dialog, while Shutdown also
  * ends the application.
  */
-using System.Text;
 using System.Windows;
 
 namespace Automator.Windows
@@ -18,9 +17,7 @@ public partial class ExceptionWindow : Window
  public ExceptionWindow(System.Exception ex)
 {
  InitializeComponent();
- var sb = new StringBuilder();
- sb.Append(ex.ToString());
- edtTrace.Text = sb.ToString();
+ edtTrace.Text = ex.ToString();
 }
 
  #endregion Region Constructor

@@ -45,15 +45,15 @@ using Microsoft.Windows.Controls;
                     }
                 }
             }
-            SqlConnectionStringBuilder connSwitchboard = Settings.SqlConnectionString;
-            if (connSwitchboard != null)
+            SqlConnectionStringBuilder connBuilder = Settings.SqlConnectionString;
+            if (connBuilder != null)
             {
-                edtDbServer.Text = connSwitchboard.DataSource;
-                edtDbCatalog.Text = connSwitchboard.InitialCatalog;
-                rbDbWindows.IsChecked = connSwitchboard.IntegratedSecurity;
-                rbDbSqlServer.IsChecked = !connSwitchboard.IntegratedSecurity;
-                edtDbLogin.Text = connSwitchboard.UserID;
-                edtDbPassword.Password = connSwitchboard.Password;
+                edtDbServer.Text = connBuilder.DataSource;
+                edtDbCatalog.Text = connBuilder.InitialCatalog;
+                rbDbWindows.IsChecked = connBuilder.IntegratedSecurity;
+                rbDbSqlServer.IsChecked = !connBuilder.IntegratedSecurity;
+                edtDbLogin.Text = connBuilder.UserID;
+                edtDbPassword.Password = connBuilder.Password;
                 DbRadioButton_Click(null, new RoutedEventArgs());
             }
         }
@@ -102,11 +102,11 @@ using Microsoft.Windows.Controls;
         {
             if (!string.IsNullOrEmpty(edtDbServer.Text))
             {
-                using (SqlConnection connSwitchboard = new SqlConnection(GetConnectionParams().ConnectionString))
+                using (SqlConnection connection = new SqlConnection(GetConnectionParams().ConnectionString))
                 {
                     try
                     {
-                        connSwitchboard.Open();
+                        connection.Open();
                         MessageBox.Show(this, "Test successful", "Connection", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                     catch (Exception ex)
@@ -123,12 +123,12 @@ using Microsoft.Windows.Controls;
             {
                 try
                 {
-                    using (SqlConnection connSwitchboard = new SqlConnection(GetConnectionParams().ConnectionString))
+                    using (SqlConnection connection = new SqlConnection(GetConnectionParams().ConnectionString))
                     {
-                        connSwitchboard.Open();
+                        connection.Open();
                         using (SqlCommand cmd = new SqlCommand())
                         {
-                            cmd.Connection = connSwitchboard;
+                            cmd.Connection = connection;
                             Uri uri = new Uri("/Automator;component/Resources/schema.sql", UriKind.Relative);
                             StreamResourceInfo sr = Application.GetResourceStream(uri);
                             sr.Stream.Position = 0;
