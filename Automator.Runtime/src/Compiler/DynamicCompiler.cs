@@ -55,28 +55,28 @@ namespace Automator.Runtime.Compiler
                     templateName = "ConditionTemplate";
                     break;
             }
-            Uri u;
+            Uri uri;
             CodeDomProvider compiler;
             switch (language)
             {
                 case "C#":
-                    u = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.cs", templateName), UriKind.Relative);
+                    uri = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.cs", templateName), UriKind.Relative);
                     compiler = new CSharpCodeProvider();
                     break;
                 case "VB.NET":
-                    u = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.vb", templateName), UriKind.Relative);
+                    uri = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.vb", templateName), UriKind.Relative);
                     compiler = new VBCodeProvider();
                     break;
                 case "JScript":
-                    u = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.js", templateName), UriKind.Relative);
+                    uri = new Uri(string.Format("/Automator.Runtime;component/Resources/Templates/{0}.js", templateName), UriKind.Relative);
                     compiler = new JScriptCodeProvider();
                     break;
                 default:
                     throw new NullReferenceException();
             }
-            StreamResourceInfo r1 = Application.GetResourceStream(u);
-            r1.Stream.Position = 0; string modifiedsource;
-            using (TextReader tr = new StreamReader(r1.Stream)) { modifiedsource = tr.ReadToEnd().Replace("<<<script>>>", source); } 
+            StreamResourceInfo resource = Application.GetResourceStream(uri);
+            resource.Stream.Position = 0; string modifiedsource;
+            using (TextReader tr = new StreamReader(resource.Stream)) { modifiedsource = tr.ReadToEnd().Replace("<<<script>>>", source); } 
             results = compiler.CompileAssemblyFromSource(cparams, modifiedsource);
         }
         private object ExecuteScript(object value)

@@ -38,27 +38,27 @@ namespace Automator.Runtime.Wizards
             }
         }
 
-        private SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(); 
+        private SqlConnectionStringBuilder connBuilder = new SqlConnectionStringBuilder(); 
 
         private void wizard_CurrentPageChanged(object sender, AvalonWizard.CurrentPageChangedEventArgs e)
         {
             e.Handled = true;
             if (((FrameworkElement)e.NewPage).Name.Equals("pgSummary"))
             {
-                sb.ApplicationName = "Automator";
-                sb.DataSource = edtDbServer.Text;
-                sb.InitialCatalog = edtDbCatalog.Text;
-                sb.IntegratedSecurity = rbDbWindows.IsChecked.Value;
-                sb.UserID = edtDbLogin.Text;
-                sb.Password = edtDbPassword.Password;
-                if (!string.IsNullOrEmpty(sb.DataSource))
-                    edtConnString.Text = sb.ConnectionString;
+                connBuilder.ApplicationName = "Automator";
+                connBuilder.DataSource = edtDbServer.Text;
+                connBuilder.InitialCatalog = edtDbCatalog.Text;
+                connBuilder.IntegratedSecurity = rbDbWindows.IsChecked.Value;
+                connBuilder.UserID = edtDbLogin.Text;
+                connBuilder.Password = edtDbPassword.Password;
+                if (!string.IsNullOrEmpty(connBuilder.DataSource))
+                    edtConnString.Text = connBuilder.ConnectionString;
             }
         }
 
         public SqlConnectionStringBuilder Result
         {
-            get { return !string.IsNullOrEmpty(sb.DataSource) ? sb : null; }
+            get { return !string.IsNullOrEmpty(connBuilder.DataSource) ? connBuilder : null; }
         }
 
         public Visibility CreateSchemaVisibility
@@ -75,24 +75,24 @@ namespace Automator.Runtime.Wizards
 
         private void BtnTestConnection_Click(object sender, RoutedEventArgs e)
         {
-            if (string.IsNullOrEmpty(sb.DataSource)) return;
+            if (string.IsNullOrEmpty(connBuilder.DataSource)) return;
             using (SqlConnection conn = new SqlConnection(Result.ConnectionString))
             {
                 try
                 {
                     conn.Open();
-                    MessageBox.Show(this, "Test successful", "Connection", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    MessageBox.Show(this, "Test successful", "Connection", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(this, ex.Message, "Connection", MessageBoxButton.OK, MessageBoxImage.Stop);                    
+                    MessageBox.Show(this, ex.Message, "Connection", MessageBoxButton.OK, MessageBoxImage.Error);                    
                 }
             }
         }
 
         private void BtnCreateSchema_Click(object sender, RoutedEventArgs e)
         {
-            if (string.IsNullOrEmpty(sb.DataSource)) return;
+            if (string.IsNullOrEmpty(connBuilder.DataSource)) return;
             try
             {
                 using (SqlConnection conn = new SqlConnection(Result.ConnectionString))
@@ -107,13 +107,13 @@ namespace Automator.Runtime.Wizards
                         using (TextReader reader = new StreamReader(resource.Stream))
                             cmd.CommandText = reader.ReadToEnd();                        
                         cmd.ExecuteNonQuery();                       
-                        MessageBox.Show(this, "Schema created", "Connection", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        MessageBox.Show(this, "Schema created", "Connection", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this, ex.Message, "Connection", MessageBoxButton.OK, MessageBoxImage.Hand);                    
+                MessageBox.Show(this, ex.Message, "Connection", MessageBoxButton.OK, MessageBoxImage.Error);                    
              
             }
         }

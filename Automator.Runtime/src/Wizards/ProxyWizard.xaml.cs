@@ -49,13 +49,13 @@ namespace Automator.Runtime.Wizards
                 this.chkBypass.IsChecked = value.BypassProxyOnLocal;
                 if (value.Credentials != null)
                 {
-                    NetworkCredential cr = value.Credentials.GetCredential(new Uri("http://www.ru"), "Basic");
-                    if (cr != null)
+                    NetworkCredential credentials = value.Credentials.GetCredential(new Uri("http://www.ru"), "Basic");
+                    if (credentials != null)
                     {
                         this.chkAuth.IsChecked = true;
                         this.ChkAuth_Click(null, new RoutedEventArgs());
-                        this.edtUsername.Text = cr.UserName;
-                        this.edtPassword.Password = cr.Password;
+                        this.edtUsername.Text = credentials.UserName;
+                        this.edtPassword.Password = credentials.Password;
                     }
                 }
             }
@@ -68,10 +68,10 @@ namespace Automator.Runtime.Wizards
         private void BtnDefaultProxy_Click(object sender, RoutedEventArgs e)
         {
             Uri destination = new Uri("http://www.ru");
-            Uri u = WebRequest.GetSystemWebProxy().GetProxy(destination);
+            Uri proxyUri = WebRequest.GetSystemWebProxy().GetProxy(destination);
             // with no system proxy the destination itself comes back
-            this.edtHost.Text = u.Equals(destination) ? String.Empty : u.Host;
-            this.edtPort.Text = u.Equals(destination) ? String.Empty : u.Port.ToString();
+            this.edtHost.Text = proxyUri.Equals(destination) ? String.Empty : proxyUri.Host;
+            this.edtPort.Text = proxyUri.Equals(destination) ? String.Empty : proxyUri.Port.ToString();
         }
     }
 }
