@@ -59,7 +59,7 @@ namespace Automator.Tasks
                 try
                 {
                     CallTask task = (arg as TaskThreadingContext).Task as CallTask;
-                    WorkflowExecutionContext context = (arg as TaskThreadingContext).ExecutionContext as WorkflowExecutionContext;
+                    WorkflowExecutionContext context = (arg as TaskThreadingContext).ExecutionContext;
                     // Configuring proces and necesarry parameters
                     using (Process callProcess = new Process())
                     {

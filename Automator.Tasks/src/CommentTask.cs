@@ -59,7 +59,7 @@ namespace Automator.Tasks
             // Load attribute values
             win.edtText.Text = this.Attributes["Text"].Value.ToString();
 
-            win.footer.BtnOK.Click += (e, s) =>
+            win.footer.BtnOK.Click += (s, e) =>
                 {
                     win.DialogResult = true;
                 };

@@ -57,7 +57,7 @@ namespace Automator.Tasks
             win.header.ContentPanel.DataContext = this;
             win.pnlContent.DataContext = this;
 
-            win.footer.BtnOK.Click += (e, s) =>
+            win.footer.BtnOK.Click += (s, e) =>
                 {
                     win.DialogResult = true;
                 };

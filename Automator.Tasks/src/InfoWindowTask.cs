@@ -83,7 +83,7 @@ namespace Automator.Tasks
             win.edtWTitle.Text = this.Attributes["Caption"].Value.ToString();
             win.edtText.Text = this.Attributes["Text"].Value.ToString();
 
-            win.footer.BtnOK.Click += (e, s) =>
+            win.footer.BtnOK.Click += (s, e) =>
                 {
                     win.DialogResult = true;
                 };

@@ -110,7 +110,7 @@ namespace Automator.Tasks
             win.edtText.Text = this.Attributes["Text"].Value.ToString();
             win.cmbLanguage.SelectedValue = this.Attributes["Language"].Value.ToString();
 
-            win.footer.BtnOK.Click += (e, s) =>
+            win.footer.BtnOK.Click += (s, e) =>
                 {
                     win.DialogResult = true;
                 };
