@@ -47,10 +47,10 @@ namespace Automator.Tasks
       window.edtWebFile.Text = this.Attributes["UrlName"].Value.ToString();
       window.edtLocalFile.Text = this.Attributes["LocalName"].Value.ToString();
 
-      window.footer.BtnOK.Click += (e, f) => { window.DialogResult = true; };
+      window.footer.BtnOK.Click += (s, e) => { window.DialogResult = true; };
 
       var result = window.ShowDialog();
-      if ((result == true) && (result != null))
+      if (result == true)
       {
         this.Attributes["UrlName"].Value = window.edtWebFile.Text.Trim();
         this.Attributes["LocalName"].Value = window.edtLocalFile.Text.Trim();
@@ -84,7 +84,7 @@ namespace Automator.Tasks
       {
         try
         {
-          FileDownloadTask fDTask = (FileDownloadTask)(arg as TaskThreadingContext).Task;
+          FileDownloadTask task = (FileDownloadTask)(arg as TaskThreadingContext).Task;
           WorkflowExecutionContext context = ((TaskThreadingContext)arg).ExecutionContext;
 
           using (WebClient client = new WebClient())
@@ -92,8 +92,8 @@ namespace Automator.Tasks
             client.Proxy = Automator.Runtime.Settings.Proxy;
 
             FileDownloadTaskExecuteWindow win = new FileDownloadTaskExecuteWindow();
-            string urlFile = context.DereferenceVariables(fDTask.Attributes["UrlName"].Value);
-            string localFile = context.DereferenceVariables(fDTask.Attributes["LocalName"].Value);
+            string urlFile = context.DereferenceVariables(task.Attributes["UrlName"].Value);
+            string localFile = context.DereferenceVariables(task.Attributes["LocalName"].Value);
             win.lblFileName.Text = string.Format("Downloading {0} ...", Path.GetFileName(urlFile));
             win.Show();
 

@@ -56,10 +56,10 @@ namespace Automator.Tasks
       window.edtSubj.Text = this.Attributes["Subject"].Value.ToString();
       window.edtBody.Text = this.Attributes["Body"].Value.ToString();
 
-      window.footer.BtnOK.Click += (e, f) => { window.DialogResult = true; };
+      window.footer.BtnOK.Click += (s, e) => { window.DialogResult = true; };
 
       var result = window.ShowDialog();
-      if ((result == true) && (result != null))
+      if (result == true)
       {
         this.Attributes["Host"].Value = window.edtHost.Text.Trim();
         this.Attributes["Port"].Value = window.edtPort.Text.Trim();
